@@ -11,7 +11,7 @@ namespace Outlook {
     /// <summary>The main window: a folder's list and its reading pane.</summary>
     public class Explorer {
         public object ActiveInlineResponse { get; set; }
-        public Selection Selection { get; set; } = new Selection();
+        public Selection Selection { get; set; }
     }
 
     /// <summary>The items selected in the list, indexed from 1.</summary>
