@@ -39,15 +39,15 @@ namespace MiveVex {
                 dynamic insp = _inspector;
                 return insp.CurrentItem;
             }
-            dynamic x = _explorer;
+            dynamic explorer = _explorer;
             // ActiveInlineResponse can throw. A failure is swallowed so the selected letter is
             // still used.
             try {                                    // reply being written in the reading pane
-                dynamic ir = x.ActiveInlineResponse;
+                dynamic ir = explorer.ActiveInlineResponse;
                 if (ir != null) return ir;
             } catch (Exception) {
             }
-            var sel = x.Selection;               // otherwise the selected letter
+            var sel = explorer.Selection;               // otherwise the selected letter
             if (((int)sel.Count) < 1) return null;
             // Selection is a COM collection indexed from 1, so this is the first selected item.
             return sel[1];
