@@ -27,7 +27,7 @@ namespace MiveVex {
             try {
                 // Reading CurrentItem only probes the context. An explorer has no such member, so
                 // the call throws and the catch treats the context as the explorer.
-                var item = d.CurrentItem;   // inspector
+                _ = d.CurrentItem;   // inspector
                 return new MailSource(ctx, null);
             } catch (Exception) {
                 return new MailSource(null, ctx);
@@ -48,7 +48,7 @@ namespace MiveVex {
             } catch (Exception) {
             }
             var sel = explorer.Selection;               // otherwise the selected letter
-            if (((int)sel.Count) < 1) return null;
+            if ((int)sel.Count < 1) return null;
             // Selection is a COM collection indexed from 1, so this is the first selected item.
             return sel[1];
         }
